@@ -64,8 +64,9 @@ namespace CollectionBuilderAddin
 						CommandBar cmdBarTmp = (CommandBar)commandBars["Class View Item"];
 						_commandBarControl=(CommandBarControl)command.AddControl(cmdBarTmp, (int)vsCommandStyle.vsCommandStyleText);
                     }
-					catch(System.Exception)
+					catch(System.Exception ex)
 					{
+						System.Windows.Forms.MessageBox.Show(ex.Message);
 					}	
 				}
 			}

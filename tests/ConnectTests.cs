@@ -64,6 +64,24 @@ public class ConnectTests : IDisposable
         return File.ReadAllText(Path.Combine(project, file));
     }
 
+    static bool ShowsMessageBox(Action action)
+    {
+        bool shown = false;
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += delegate
+        {
+            if (Application.OpenForms.Count > 0)
+            {
+                shown = true;
+                Application.OpenForms[Application.OpenForms.Count - 1].Close();
+            }
+        };
+        timer.Start();
+        action();
+        timer.Stop();
+        return shown;
+    }
+
     [Fact]
     public void UISetupRegistersTheCommandAndRecreatesItOnRepeat()
     {
@@ -75,6 +93,9 @@ public class ConnectTests : IDisposable
         Assert.NotSame(first, second);
         Assert.Equal(CommandName, second.Name);
         Assert.Equal(new[] { "Create Collection" }, dte.CommandBars["Class View Item"].Controls.Select(control => control.Caption));
+        Assert.False(ShowsMessageBox(() => ConnectIn(ext_ConnectMode.ext_cm_UISetup)));
+        dte.CommandBars.Clear();
+        Assert.True(ShowsMessageBox(() => ConnectIn(ext_ConnectMode.ext_cm_UISetup)));
     }
 
     [Fact]
@@ -119,20 +140,7 @@ public class ConnectTests : IDisposable
     {
         ConnectIn(ext_ConnectMode.ext_cm_UISetup);
         Exec("Shop.Order");
-        bool shown = false;
-        Timer timer = new Timer { Interval = 200 };
-        timer.Tick += delegate
-        {
-            if (Application.OpenForms.Count > 0)
-            {
-                shown = true;
-                Application.OpenForms[Application.OpenForms.Count - 1].Close();
-            }
-        };
-        timer.Start();
-        Assert.True(Exec("Shop.Order"));
-        timer.Stop();
-        Assert.True(shown);
+        Assert.True(ShowsMessageBox(() => Assert.True(Exec("Shop.Order"))));
         Assert.Equal(new[] { "CollectionWithEvents.cs", "OrderCollection.cs" }, Files());
     }
 
