@@ -61,7 +61,7 @@ namespace CollectionBuilderAddin
 
 						// Placing the control on the Class View item menu is what ties the command
 						// to a class selected in Class View.
-						CommandBar cmdBarTmp = (CommandBar)commandBars["Class View Item"];
+						CommandBar cmdBarTmp = commandBars["Class View Item"];
 						_commandBarControl=(CommandBarControl)command.AddControl(cmdBarTmp, (int)vsCommandStyle.vsCommandStyleText);
                     }
 					catch(System.Exception ex)
@@ -126,13 +126,13 @@ namespace CollectionBuilderAddin
                     object tmpObj = VSNET.SelectedItems.SelectionContainer.Item(1);
                     if (tmpObj is CodeClass)
                     {
-                        status = (vsCommandStatus)vsCommandStatus.vsCommandStatusEnabled|vsCommandStatus.vsCommandStatusSupported;
+                        status = vsCommandStatus.vsCommandStatusEnabled|vsCommandStatus.vsCommandStatusSupported;
                     }
                     else
                     {
                         // Any selection that is not a class hides the command rather than
                         // disabling it.
-                        status = (vsCommandStatus)vsCommandStatus.vsCommandStatusInvisible;
+                        status = vsCommandStatus.vsCommandStatusInvisible;
                     }
                 }
 			}
