@@ -206,7 +206,6 @@ namespace CollectionBuilderAddin
                 // Renaming to the class name plus "Collection.cs" must happen before Open, so the
                 // editor opens the renamed file. A class named Order gives OrderCollection.cs.
                 item2.Properties.Item("Filename").Value = cc.Name + "Collection.cs";
-                string tmp=item2.Properties.Item("Filename").Value.ToString();
                 item2.Open("{7651A701-06E5-11D1-8EBD-00A0C90F26EA}");
                 item2.Save("");
                 item2.Document.ReplaceText("#namespace#", cc.Namespace.Name + ".Collections", (int)vsFindOptions.vsFindOptionsNone);
