@@ -209,9 +209,6 @@ namespace CollectionBuilderAddin
                 item2.Open("{7651A701-06E5-11D1-8EBD-00A0C90F26EA}");
                 item2.Save("");
                 item2.Document.ReplaceText("#namespace#", cc.Namespace.Name + ".Collections", (int)vsFindOptions.vsFindOptionsNone);
-                // The collection name placeholder is replaced before the element type placeholder,
-                // so the longer token is consumed first; the reverse order would leave
-                // "Collection#" fragments behind.
                 item2.Document.ReplaceText("#myTypeCollection#", cc.Name + "Collection", (int)vsFindOptions.vsFindOptionsNone);
                 item2.Document.ReplaceText("#myType#", cc.FullName, (int)vsFindOptions.vsFindOptionsNone);
             }
